@@ -1,0 +1,24 @@
+/*
+ * Keeps a particle and sound effect one unit ahead of Config.MyPlayer along its forward axis every
+ * frame. Enabling it starts emission and plays the audio, and disabling it stops emission.
+ */
+using UnityEngine;
+
+public class FollowPlayer : MonoBehaviour
+{
+	private void OnEnable()
+	{
+		ParticleSystemExtension.EnableEmission(base.GetComponent<ParticleSystem>(), true);
+		base.GetComponent<AudioSource>().Play();
+	}
+
+	private void OnDisable()
+	{
+		ParticleSystemExtension.EnableEmission(base.GetComponent<ParticleSystem>(), false);
+	}
+
+	private void Update()
+	{
+		base.transform.position = Config.MyPlayer.transform.position + Config.MyPlayer.transform.forward * 1f;
+	}
+}

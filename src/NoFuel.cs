@@ -1,0 +1,12 @@
+/*
+ * Destroys its game object 1.8 seconds after Start, so each instance is short-lived.
+ */
+using UnityEngine;
+
+public class NoFuel : MonoBehaviour
+{
+	private void Start()
+	{
+		UnityEngine.Object.Destroy(base.gameObject, 1.8f);
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class OneLabel {
+	public string Text = "";
+	public string Tag = "";
+
+	public OneLabel() {
+	}
+}

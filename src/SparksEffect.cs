@@ -1,0 +1,21 @@
+/*
+ * Plays or stops the attached AudioSource when ActiveSparks or DesactiveSparks is called.
+ */
+using UnityEngine;
+
+public class SparksEffect : MonoBehaviour
+{
+	private void Awake()
+	{
+	}
+
+	public void ActiveSparks()
+	{
+		base.GetComponent<AudioSource>().Play();
+	}
+
+	public void DesactiveSparks()
+	{
+		base.GetComponent<AudioSource>().Stop();
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.UI;
+
+
+public class UnityAdsController : MonoBehaviour
+{
+	[Header("APP ID")]
+	public string GameID;
+
+}
