@@ -44,6 +44,17 @@ public class AdmobController : MonoBehaviour
         Config.NOADS = true;
 
         Config.DEBUG = false;
+
+        rewardBasedVideo = RewardBasedVideoAd.Instance;
+        rewardBasedVideo.OnAdRewarded += HandleRewardBasedVideoRewarded;
+        rewardBasedVideo.OnAdClosed += HandleRewardBasedVideoClosed;
+        rewardBasedVideo.OnAdOpening += HandleRewardBasedVideoOpening;
+        if (loadInterstitialAtStart) {
+            loadInterstitial ();
+        }
+        if (loadRewardVideoAtStart) {
+            loadRewardVideo ();
+        }
     }
 
     private AdRequest CreateGenericRequest ()

@@ -268,7 +268,7 @@ public class CameraMove : MonoBehaviour {
 			Config.MyCharacter.InputChangeControl(true);
 			if(Config.MyPlayer)
 				Config.MyPlayer.ActiveCollider(true);
-			if(Config.SCENE == Config.ENUM_SCENE.CHAPTER1 )
+			if(Config.SCENE == Config.SceneEnum.CHAPTER1 )
 				Invoke("ActiveControl",1.9f);
 		}else	
 		if(controler == Config.PlayerControlEnum.Ragdoll)

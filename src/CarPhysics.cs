@@ -245,7 +245,7 @@ public class CarPhysics : MonoBehaviour
         }
 
         //Manage the dialog box for get in and get out the car in free mod
-        if (Config.PlayerControl == Config.PLAYERCONTROL.TAP)
+        if (Config.PlayerControl == Config.PlayerControlEnum.Car)
         {
             if (Mathf.Abs(Speed) * 3.6f < 27 && isGrounded)
             {

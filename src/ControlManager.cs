@@ -31,7 +31,12 @@ public class ControlManager : MonoBehaviour {
         playerMove = (PlayerMove)gameObject.GetComponent(typeof(PlayerMove));
         playerMove.StartMe();
 
-        pauseMenu = (PauseGui)GameObject.Find("PauseBox").GetComponent(typeof(PauseGui));
+        // The garage has no pause box: there GarageSmash handles Escape itself.
+        GameObject pauseBox = GameObject.Find("PauseBox");
+        if (pauseBox)
+        {
+            pauseMenu = (PauseGui)pauseBox.GetComponent(typeof(PauseGui));
+        }
 
         if (Config.PadMode == 2)
         {
@@ -55,7 +60,7 @@ public class ControlManager : MonoBehaviour {
             {
                 inTactil.UpdateMe(playerMove);
             }
-            if (Input.GetKeyDown(KeyCode.Escape))
+            if (Input.GetKeyDown(KeyCode.Escape) && pauseMenu)
             {
                 if (Config.MyManageDialog.isBuyDialogDisplayed)
                 {
@@ -93,7 +98,7 @@ public class ControlManager : MonoBehaviour {
             {
                 inClavier.UpdateMe(playerMove);
             }
-            if (Input.GetKeyDown(KeyCode.Escape))
+            if (Input.GetKeyDown(KeyCode.Escape) && pauseMenu)
             {
                 if (Config.MyManageDialog.isBuyDialogDisplayed)
                 {

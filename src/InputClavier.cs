@@ -28,7 +28,7 @@ public class InputClavier : MonoBehaviour
         float inputX = Input.GetAxis ("Horizontal");
         float inputY = Input.GetAxis ("Vertical");
 
-        if (Config.PlayerControl == Config.PlayerControlF.CAR) {
+        if (Config.PlayerControl == Config.PlayerControlEnum.Car) {
             playerMove.CAR_Forward (inputY);
             playerMove.CAR_Turn (inputX);
         } else {

@@ -43,7 +43,7 @@ public class InputTactil : MonoBehaviour
                 Touch touch1 = Input.GetTouch (i);
 
                 // gestion des pad
-                if (Config.PlayerControl == Config.PlayerControlF.CAR) {
+                if (Config.PlayerControl == Config.PlayerControlEnum.Car) {
                     padLeftPad.UpdateMe (touch1);
                     if (Config.PadMode == 1) {
                         padRightPad.UpdateMe (touch1);
@@ -59,12 +59,12 @@ public class InputTactil : MonoBehaviour
         }
 
         // handling the gyro
-        if ((Config.PlayerControl == Config.PlayerControlF.CAR) && Config.PadMode == 0) {
+        if ((Config.PlayerControl == Config.PlayerControlEnum.Car) && Config.PadMode == 0) {
             inGyro.UpdateMe ();
         }
 
         // Player Control
-        if (Config.PlayerControl == Config.PlayerControlF.CAR) {
+        if (Config.PlayerControl == Config.PlayerControlEnum.Car) {
             // handling the left pad
             if (padLeftPad.status != 0) {
 

@@ -68,7 +68,7 @@ public class LostGui : MonoBehaviour {
 	}
 	void Start () {
 		btLeaderboardShow.gameObject.SetActive (false);
-            Transform buytf =  goTitleLost.GetComponentInParent<Transform>();
+            Transform buytf =  goTitleLost.transform.root;
             goTitleLost.transform.Find("TitleText").GetComponent<Text>().text = "你输了";
             goTitleWin.transform.Find("TitleText").GetComponent<Text>().text = "你赢了";
             buytf.Find("CanvasMenu/WinLost/IASAdvert").gameObject.SetActive(false);
@@ -254,6 +254,7 @@ public class LostGui : MonoBehaviour {
 		Config.myMissionManager.RetryMission(1);
 	}
 	public void onClick_WatchVideo () {
+        Config.MyAdmob.showRewardVideo(CallbackRewardFinish);
         goBuy.SetActive(false);
         btRespawn.interactable = true;
 	}

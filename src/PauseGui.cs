@@ -26,7 +26,7 @@ public class PauseGui : MonoBehaviour {
 		void Awake() {
 				myQuality = (ManageQuality)GameObject.Find ("Fps").GetComponent (typeof(ManageQuality));
 				myGui = (ManageGUI)GameObject.Find ("ControlManager").GetComponent (typeof(ManageGUI));
-				Transform root = sliderQuality.GetComponentInParent<Transform> ();
+				Transform root = sliderQuality.transform.root;
 				//Unique text per translation locales
 				root.Find("CanvasMenu/Pause/IASAdvert").gameObject.SetActive(false);
 				root.Find("CanvasMenu/Pause/btResume/Text").GetComponent<Text>().text = "恢复";

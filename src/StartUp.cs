@@ -138,8 +138,12 @@ public class StartUp : MonoBehaviour
 			}
 			this.LoadPub();
 			CosSinFast.InitTab();
-			((GameObject)UnityEngine.Object.Instantiate(Resources.Load("ClicButton"))).name = "ClicButton";
-			((GameObject)UnityEngine.Object.Instantiate(Resources.Load("ThirdParty"))).name = "ThirdParty";
+			GameObject clicButton = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("ClicButton"));
+			clicButton.name = "ClicButton";
+			UnityEngine.Object.DontDestroyOnLoad(clicButton);
+			GameObject thirdParty = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("ThirdParty"));
+			thirdParty.name = "ThirdParty";
+			UnityEngine.Object.DontDestroyOnLoad(thirdParty);
 			Config.isInitailzed = true;
 		}
 		Config.SCENE = this.Scene;
