@@ -82,16 +82,16 @@ public static class Scenes
 	public const int Cars = 10, Checkpoints = 13;
 	public static readonly string[] Products = { "coins_small", "respawn_pack", "unlimited_respawn", "unlock_all" };
 
+	static Dictionary<FieldInfo, object> startStatics;
+
 	/// <summary>A fresh process: fresh engine and game statics, the prefabs, and the scene builders.</summary>
 	public static void Boot(string persistentDataPath = null)
 	{
 		Engine.Reset();
-		foreach (Type t in typeof(Config).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
-		{
-			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-			t.TypeInitializer?.Invoke(null, null);
-		}
+		startStatics ??= typeof(Config).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+			.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+			.Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => f.GetValue(null));
+		foreach (var start in startStatics) start.Key.SetValue(null, start.Value);
 		if (persistentDataPath != null) Application.persistentDataPath = persistentDataPath;
 		for (int i = 0; i < Products.Length; i++) StandardPurchasingModule.prices[Products[i]] = new[] { "$0.99", "$5.99", "$9.99", "$29.99" }[i];
 		SceneManager.sceneLoaded += (scene, mode) =>
@@ -245,6 +245,7 @@ public static class Scenes
 		car.layer = 8;
 		car.AddComponent<Rigidbody>().mass = 1200f;
 		car.AddComponent<BoxCollider>();
+		Go("Body", car.transform).AddComponent<MeshRenderer>().sharedMaterial = Mat("SmashCar" + id);
 		Go("SpeedTrail", car.transform).AddComponent<ParticleSystem>();
 		RCC_CarControllerV3 rcc = car.AddComponent<RCC_CarControllerV3>();
 		rcc.COM = Go("COM", car.transform).transform;
