@@ -186,6 +186,10 @@ public class TexturePainter : MonoBehaviour
 	// Bakes the brushes into the canvas, which becomes the new base; true also marks it saved.
 	public void SaveTexture(bool saved)
 	{
+		if (!canvasTexture)
+		{
+			return; // nothing to bake before Init (PaintMenu switches its tool first)
+		}
 		Redraw();
 		Texture2D baked = new Texture2D(canvasTexture.width, canvasTexture.height);
 		baked.SetPixels(canvasTexture.GetPixels());
