@@ -223,9 +223,7 @@ public static class Scenes
 		BloodController blood = body.AddComponent<BloodController>();
 		blood.audioHurtM = blood.audioHurtF = new[] { AudioClip.Create("cry", 44100, 1, 44100, false) };
 		blood.audioHit = new[] { AudioClip.Create("hit", 44100, 1, 44100, false) };
-		blood.effectBlood = Go("Blood");
-		blood.effectBlood.transform.SetParent(root.transform);
-		blood.effectBlood.SetActive(false);
+		Resources.Register("effect/Blood", blood.effectBlood = Go("Blood"));
 		GameObject anim = Go("Animator", body.transform);
 		character.animator = anim.AddComponent<Animator>();
 		anim.AddComponent<AnimatorMovement>();
