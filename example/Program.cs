@@ -23,9 +23,11 @@ public static class Program
 
 	public static int Main()
 	{
+		// A fresh install each run: the saves go to a folder of their own, removed at the end.
+		string saves = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "example-" + Guid.NewGuid().ToString("N"));
 		try
 		{
-			Play();
+			Play(saves);
 			return 0;
 		}
 		catch (Exception e)
@@ -33,11 +35,15 @@ public static class Program
 			Console.WriteLine(e.Message);
 			return 1;
 		}
+		finally
+		{
+			if (System.IO.Directory.Exists(saves)) System.IO.Directory.Delete(saves, true);
+		}
 	}
 
-	static void Play()
+	static void Play(string saves)
 	{
-		Scenes.Boot();
+		Scenes.Boot(saves);
 		Scenes.Load("Garage");
 		GarageSmash garage = Config.MyGarage;
 		Step("Garage: the character stands by car 0", () => Config.MyCharacter, 1f);
