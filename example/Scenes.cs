@@ -413,35 +413,18 @@ public static class Scenes
 			look.position = new Vector3(0f, 0.5f, 0f);
 		}
 
-		TireMenu tires = garage.CanvasCustomTire.AddComponent<TireMenu>();
-		tires.allTires = Enumerable.Range(0, 6).Select(i =>
+		// Shop items: the first ones free, the others at a price, one under the other.
+		T[] Items<T>(GameObject menu, int count, int free, int price) where T : Component => Enumerable.Range(0, count).Select(i =>
 		{
-			TireOne tire = Make<TireOne>("Tire" + i, garage.CanvasCustomTire.transform);
-			tire.ID = i;
-			tire.CoinNeeded = i < 2 ? 0 : 1000 * i;
-			tire.transform.position = new Vector3(0f, 100f * i, 0f);
-			return tire;
+			T item = Make<T>(typeof(T).Name.Replace("One", "") + i, menu.transform);
+			typeof(T).GetField("ID").SetValue(item, i);
+			typeof(T).GetField("CoinNeeded").SetValue(item, i < free ? 0 : price * i);
+			item.transform.position = new Vector3(0f, 100f * i, 0f);
+			return item;
 		}).ToArray();
-		Fill(tires);
-		PlateMenu plates = garage.CanvasCustomPlate.AddComponent<PlateMenu>();
-		plates.allPlates = Enumerable.Range(0, 8).Select(i =>
-		{
-			PlateOne plate = Make<PlateOne>("Plate" + i, garage.CanvasCustomPlate.transform);
-			plate.ID = i;
-			plate.CoinNeeded = i < 3 ? 0 : 500 * i;
-			return plate;
-		}).ToArray();
-		Fill(plates);
-		MusicMenu musics = garage.CanvasCustomMusic.AddComponent<MusicMenu>();
-		musics.allPlates = Enumerable.Range(0, 6).Select(i =>
-		{
-			MusicOne music = Make<MusicOne>("Music" + i, garage.CanvasCustomMusic.transform);
-			music.ID = i;
-			music.CoinNeeded = i < 2 ? 0 : 800 * i;
-			music.transform.position = new Vector3(0f, 80f * i, 0f);
-			return music;
-		}).ToArray();
-		Fill(musics);
+		Fill(garage.CanvasCustomTire.AddComponent<TireMenu>()).allTires = Items<TireOne>(garage.CanvasCustomTire, 6, 2, 1000);
+		Fill(garage.CanvasCustomPlate.AddComponent<PlateMenu>()).allPlates = Items<PlateOne>(garage.CanvasCustomPlate, 8, 3, 500);
+		Fill(garage.CanvasCustomMusic.AddComponent<MusicMenu>()).allPlates = Items<MusicOne>(garage.CanvasCustomMusic, 6, 2, 800);
 
 		CharacterMenu characters = garage.CanvasCharacter.AddComponent<CharacterMenu>();
 		characters.allChars = Enumerable.Range(0, 5).Select(i => new CharacterInfo { ID = i, BodyTexture = Mat("CharacterBody" + i), PriceToUnlock = i < 2 ? 0 : 3000 * i }).ToArray();

@@ -74,7 +74,7 @@ public class CustomizeTests : World
 		radio.OnClickPlate(4);
 		Assert.True(radio.audioMusic.isPlaying);
 		Assert.Equal("music4", radio.audioMusic.clip.name);
-		Assert.Equal(320f, radio.UnlockBT.transform.position.y);
+		Assert.Equal(radio.allPlates[4].transform.position.y, radio.UnlockBT.transform.position.y);
 		Assert.Equal(1, PlayerPrefs.GetInt("musiccar"));
 		G.OnClickBack();
 		Assert.True(garageMusic.isPlaying);
