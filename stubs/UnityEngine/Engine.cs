@@ -380,8 +380,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) => Console.WriteLine(message);
-		public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
-		public static void LogError(object message) => Console.WriteLine("Error: " + message);
 	}
 
 	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor }
@@ -461,7 +459,6 @@ namespace UnityEngine
 		public static void SetFloat(string key, float value) => Values[key] = value;
 		public static void SetString(string key, string value) => Values[key] = value;
 		public static bool HasKey(string key) => Values.ContainsKey(key);
-		public static void DeleteKey(string key) => Values.Remove(key);
 		public static void DeleteAll() => Values.Clear();
 
 		public static void Save()
@@ -499,7 +496,6 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		public string name { get; internal set; }
-		public bool isLoaded => name != null;
 	}
 
 	public static class SceneManager

@@ -74,8 +74,6 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key) => held.Contains("key:" + key);
 		public static bool GetKeyDown(KeyCode key) => down.Contains("key:" + key);
-		public static bool GetKeyUp(KeyCode key) => up.Contains("key:" + key);
-		public static bool GetButton(string buttonName) => held.Contains("button:" + buttonName);
 		public static bool GetButtonDown(string buttonName) => down.Contains("button:" + buttonName);
 		public static bool GetButtonUp(string buttonName) => up.Contains("button:" + buttonName);
 		public static bool GetMouseButton(int button) => held.Contains("mouse:" + button);
@@ -126,7 +124,6 @@ namespace UnityEngine
 
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) => velocity += Change(force, mode);
 		public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
-		public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(force), mode);
 		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) => angularVelocity += Change(torque, mode);
 		public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) => AddTorque(transform.TransformDirection(torque), mode);
 
@@ -172,9 +169,6 @@ namespace UnityEngine
 	{
 		/// <summary>True unless the host lifts the wheel off the (absent) ground.</summary>
 		public bool isGrounded = true;
-		public float motorTorque;
-		public float brakeTorque;
-		public float steerAngle;
 		public float radius = 0.35f;
 	}
 
@@ -207,7 +201,6 @@ namespace UnityEngine
 		public Vector3 origin { get; set; }
 		public Vector3 direction { get; set; }
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-		public Vector3 GetPoint(float distance) => origin + direction * distance;
 	}
 
 	public struct RaycastHit

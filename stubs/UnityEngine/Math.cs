@@ -145,12 +145,6 @@ namespace UnityEngine
             if (m <= maxDistanceDelta || m == 0f) return target;
             return current + d / m * maxDistanceDelta;
         }
-        public static Vector3 ProjectOnPlane(Vector3 v, Vector3 planeNormal)
-        {
-            float sqr = planeNormal.sqrMagnitude;
-            if (sqr < Mathf.Epsilon) return v;
-            return v - planeNormal * (Dot(v, planeNormal) / sqr);
-        }
 
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
         {
@@ -546,13 +540,11 @@ namespace UnityEngine
         public Color(float r, float g, float b) { this.r = r; this.g = g; this.b = b; a = 1f; }
 
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
-        public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
         public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
         public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
         public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
         public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f, 1f); } }
         public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
-        public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
 
         public static Color Lerp(Color x, Color y, float t)
         {
@@ -637,21 +629,6 @@ namespace UnityEngine
         {
             return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
         }
-
-        // Returns the index of the added key, or -1 when a key already exists at that time.
-        public int AddKey(float time, float value)
-        {
-            int i = 0;
-            while (i < k.Length && k[i].time < time) i++;
-            if (i < k.Length && k[i].time == time) return -1;
-            Keyframe[] n = new Keyframe[k.Length + 1];
-            Array.Copy(k, 0, n, 0, i);
-            n[i] = new Keyframe(time, value);
-            Array.Copy(k, i, n, i + 1, k.Length - i);
-            k = n;
-            return i;
-        }
-        public int AddKey(Keyframe key) { return AddKey(key.time, key.value); }
 
         public float Evaluate(float time)
         {

@@ -47,7 +47,6 @@ namespace UnityEngine
 		public void SetVector(string name, Vector4 value) => properties[name] = value;
 		public float GetFloat(string name) => Get(name, 0f);
 		public void SetFloat(string name, float value) => properties[name] = value;
-		public bool HasProperty(string name) => properties.ContainsKey(name);
 	}
 
 	public class Renderer : Component
@@ -227,7 +226,6 @@ namespace UnityEngine
 		T Get<T>(int id) => parameters.TryGetValue(id, out object v) && v is T t ? t : default;
 		public void SetTrigger(string name) => SetTrigger(StringToHash(name));
 		public void SetTrigger(int id) => parameters[id] = true;
-		public void ResetTrigger(string name) => parameters.Remove(StringToHash(name));
 		public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
 		public void SetBool(int id, bool value) => parameters[id] = value;
 		public bool GetBool(string name) => GetBool(StringToHash(name));
@@ -259,7 +257,6 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f;
 		public float pitch = 1f;
 		public bool loop;
 		public bool mute;

@@ -157,9 +157,6 @@ namespace UnityEngine
 			}
 			return roots.SelectMany(r => r.Tree(false)).FirstOrDefault(g => g.name == name);
 		}
-
-		public static GameObject FindWithTag(string tag) =>
-			Engine.roots.ToArray().SelectMany(r => r.Tree(false)).FirstOrDefault(g => g.tag == tag);
 	}
 
 	public class Component : Object
@@ -214,7 +211,6 @@ namespace UnityEngine
 		public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Invocation { target = this, method = methodName, at = Time.time + time });
 		public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.target == (object)this);
 		public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.target == (object)this && i.method == methodName);
-		public bool IsInvoking(string methodName) => Engine.invokes.Any(i => i.target == (object)this && i.method == methodName);
 
 		public Coroutine StartCoroutine(string methodName) => StartCoroutine((IEnumerator)Engine.Call(this, methodName, new object[0]));
 
@@ -225,8 +221,6 @@ namespace UnityEngine
 			return co;
 		}
 
-		public void StopAllCoroutines() => Engine.routines.RemoveAll(r => r.owner == (object)this);
-		public static void print(object message) => Debug.Log(message);
 	}
 
 	public class Transform : Component, IEnumerable
@@ -267,7 +261,6 @@ namespace UnityEngine
 
 		public Vector3 localPosition { get => localPos; set => localPos = value; }
 		public Quaternion localRotation { get => localRot; set => localRot = value; }
-		public Vector3 localScale { get => localScl; set => localScl = value; }
 		public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRot = Quaternion.Euler(value); }
 
 		public Vector3 position
@@ -301,7 +294,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
 		public void Translate(Vector3 translation) => position += rotation * translation;
 		public void Rotate(Vector3 eulers) => localRot = localRot * Quaternion.Euler(eulers);
@@ -332,7 +324,6 @@ namespace UnityEngine
 	public class RectTransform : Transform
 	{
 		public Vector2 sizeDelta;
-		public Vector2 anchoredPosition;
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }

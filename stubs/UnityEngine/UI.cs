@@ -20,8 +20,6 @@ namespace UnityEngine.Events
 		[NonSerialized] List<UnityAction> listeners;
 
 		public void AddListener(UnityAction call) => (listeners ??= new List<UnityAction>()).Add(call);
-		public void RemoveListener(UnityAction call) => listeners?.Remove(call);
-		public void RemoveAllListeners() => listeners?.Clear();
 
 		public void Invoke()
 		{
@@ -58,7 +56,6 @@ namespace UnityEngine.EventSystems
 		public bool pointerOverGameObject { get; set; }
 
 		public bool IsPointerOverGameObject() => pointerOverGameObject;
-		public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
 	}
 }
 
@@ -72,7 +69,6 @@ namespace UnityEngine.UI
 	public class Text : Graphic
 	{
 		public string text = "";
-		public int fontSize = 14;
 	}
 
 	public class Image : Graphic
@@ -98,7 +94,6 @@ namespace UnityEngine.UI
 
 	public class Slider : Selectable
 	{
-		public float minValue;
 		public float maxValue = 1f;
 		public float value;
 	}
