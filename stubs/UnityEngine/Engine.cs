@@ -394,7 +394,7 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			platform = RuntimePlatform.LinuxPlayer;
-			persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SmashCarGame");
+			persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "CarGame");
 			targetFrameRate = -1;
 		}
 	}
