@@ -50,7 +50,7 @@ public class Fps : MonoBehaviour {
     void HideCheckFpsDialog()
     {
         GameObject.Find("GuiManager").GetComponent<ManageDialog>().showPauseLowFps(false);
-        Config.Step = 5;
+        Config.Step = 1;
         Config.AllControl.SetActive(true);
         if (!Config.muteAll)
         {

@@ -275,6 +275,7 @@ public class LoseTests : RaceWorld
 	{
 		PlayerPrefs.SetInt("checklowfps", 1);
 		Drive();
+		StartRace();
 		Slow(14f);
 		Assert.Equal(33, Config.Step);
 		Assert.Equal(2, PlayerPrefs.GetInt("checklowfps"));
@@ -283,6 +284,11 @@ public class LoseTests : RaceWorld
 		Assert.True(Config.AllControl.activeSelf);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal(0, Config.Quality);
+		float time = race.currentTime;
+		Engine.Run(1f);
+		Assert.Equal(time + 1f, race.currentTime, 1);
+		Config.MyPlayer.transform.position = new Vector3(0f, 0f, 150f);
+		Assert.True(Until(() => Config.Step == 6, 0.1f));
 
 		Scenes.Boot(SaveFolder);
 		Drive();
