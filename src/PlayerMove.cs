@@ -54,11 +54,12 @@ public class PlayerMove : MonoBehaviour
 	}
 
 	// The garage has no car and no dialog manager: the car keys only act in the race.
-	public void Breaks(bool brake)
+	// The "Brake" button and the left pad's nitro zone ask for nitro; braking is CAR_Forward below 0.
+	public void Breaks(bool nos)
 	{
 		if (Config.MyPlayer)
 		{
-			Config.MyPlayer.InputBreak(brake ? 1f : 0f);
+			Config.MyPlayer.InputNos(nos);
 		}
 	}
 
@@ -81,7 +82,7 @@ public class PlayerMove : MonoBehaviour
 
 	public void CharacterCarIn()
 	{
-		if (Config.MyManageDialog)
+		if (Config.MyManageDialog && Config.MyManageDialog.GetInCar.activeSelf)
 		{
 			Config.MyManageDialog.OnClickGetInCar();
 		}

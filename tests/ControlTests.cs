@@ -14,7 +14,7 @@ public class ControlTests : World
 	}
 
 	[Fact]
-	public void KeyboardAndMouseDriveWalkTurnTheViewBrakeAndSwitch()
+	public void KeyboardAndMouseDriveWalkTurnTheViewBoostAndSwitch()
 	{
 		Drive();
 		Config.MyControlSetting.TURN_CURVE_STICK = AnimationCurve.Linear(0f, 0f, 1f, 0.5f);
@@ -39,10 +39,10 @@ public class ControlTests : World
 
 		Input.SetButton("Brake", true);
 		Engine.Frame();
-		Assert.Equal(1f, Car.handbrakeInput);
+		Assert.Equal(2.5f, Car.boostInput);
 		Input.SetButton("Brake", false);
 		Engine.Frame();
-		Assert.Equal(0f, Car.handbrakeInput);
+		Assert.Equal(1f, Car.boostInput);
 
 		Press(KeyCode.C);
 		Assert.Equal(Config.PlayerControlEnum.Character, Config.PlayerControl);
@@ -59,6 +59,12 @@ public class ControlTests : World
 		Engine.Run(0.5f);
 		Input.SetAxis("Vertical", 0f);
 		Assert.True(Vector3.Distance(from, walker.position) > 0.2f);
+		walker.position += new Vector3(8f, 0f, 0f);
+		Engine.Frame();
+		Press(KeyCode.E);
+		Assert.True(Config.AllControl.activeSelf);
+		walker.position -= new Vector3(8f, 0f, 0f);
+		Assert.True(Until(() => Config.MyManageDialog.GetInCar.activeSelf, 0.1f));
 
 		Press(KeyCode.E);
 		Assert.False(Config.AllControl.activeSelf);
@@ -103,9 +109,9 @@ public class ControlTests : World
 		Assert.Equal(1f, Car.brakeInput);
 		Touch(0, In(gas, 0.2f, 0.9f), TouchPhase.Moved);
 		Assert.Equal(0f, Car.gasInput);
-		Assert.Equal(1f, Car.handbrakeInput);
+		Assert.Equal(2.5f, Car.boostInput);
 		Touch(0, In(gas, 0.2f, 0.9f), TouchPhase.Ended);
-		Assert.Equal(0f, Car.handbrakeInput);
+		Assert.Equal(1f, Car.boostInput);
 
 		Touch(1, In(steer, 0.9f, 0.5f), TouchPhase.Began);
 		Touch(1, In(steer, 0.9f, 0.5f), TouchPhase.Stationary);
@@ -178,7 +184,7 @@ public class ControlTests : World
 		Input.SetButton("Brake", true);
 		Engine.Run(0.5f);
 		Assert.Equal(0f, Car.gasInput);
-		Assert.Equal(0f, Car.handbrakeInput);
+		Assert.Equal(1f, Car.boostInput);
 	}
 
 	static void Fingers(TouchPhase steerPhase, float steerX, TouchPhase gasPhase = TouchPhase.Stationary)

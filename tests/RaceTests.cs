@@ -67,11 +67,12 @@ public class RaceTests : RaceWorld
 
 		Input.SetAxis("Vertical", 1f);
 		Engine.Frame();
-		Config.MyPlayer.InputNos(true);
+		Input.SetButton("Brake", true);
 		Engine.Run(0.5f);
 		Assert.InRange(race.Nos, 0.45f, 0.55f);
 		Assert.Equal(2.5f, Config.MyPlayer.RCCController.boostInput);
-		Config.MyPlayer.InputNos(false);
+		Assert.Equal(160f * 1.35f, Config.MyPlayer.goalMaxSpeed, 3);
+		Input.SetButton("Brake", false);
 		Engine.Run(0.2f);
 		Assert.InRange(race.Nos, 0.75f, 0.85f);
 		Assert.Equal(race.Nos, ui.nosFill.fillAmount);
@@ -136,7 +137,7 @@ public class RaceTests : RaceWorld
 		Assert.Equal(0f, race.Nos);
 		Assert.True(ui.goCPNoNos.activeSelf);
 		Input.SetAxis("Vertical", 1f);
-		Config.MyPlayer.InputNos(true);
+		Input.SetButton("Brake", true);
 		Engine.Run(5f);
 		Assert.Equal(0f, race.Nos);
 		Assert.Equal(0f, ui.nosFill.fillAmount);
