@@ -83,6 +83,8 @@ public static class Scenes
 	public static readonly string[] Products = { "coins_small", "respawn_pack", "unlimited_respawn", "unlock_all" };
 
 	static Dictionary<FieldInfo, object> startStatics;
+	// One body material a car, shared by the garage model and the race prefab as an engine asset is.
+	static Material[] carBodies;
 
 	/// <summary>A fresh process: fresh engine and game statics, the prefabs, and the scene builders.</summary>
 	public static void Boot(string persistentDataPath = null)
@@ -201,6 +203,7 @@ public static class Scenes
 		Resources.Register("ThirdParty", third);
 
 		for (int i = 0; i < 5; i++) Resources.Register("character/Character" + i, CharacterPrefab(i));
+		carBodies = Enumerable.Range(0, Cars).Select(i => Mat("SmashCar" + i)).ToArray();
 		for (int i = 0; i < Cars; i++) Resources.Register("car/SmashCar" + i, CarPrefab(i));
 		for (int i = 0; i < 6; i++)
 		{
@@ -232,6 +235,7 @@ public static class Scenes
 		RagdollController ragdoll = anim.AddComponent<RagdollController>();
 		ragdoll.Hips = Go("Hips", anim.transform, new Vector3(0f, 1f, 0f)).transform;
 		ragdoll.Hips.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+		ragdoll.Hips.gameObject.AddComponent<BloodPart>();
 		anim.AddComponent<AnimationPlayer>();
 		Fill(character);
 		return root;
@@ -243,7 +247,11 @@ public static class Scenes
 		car.layer = 8;
 		car.AddComponent<Rigidbody>().mass = 1200f;
 		car.AddComponent<BoxCollider>();
-		Go("Body", car.transform).AddComponent<MeshRenderer>().sharedMaterial = Mat("SmashCar" + id);
+		Go("Body", car.transform).AddComponent<MeshRenderer>().sharedMaterial = carBodies[id];
+		GameObject roof = Go("Roof", car.transform, new Vector3(0f, 1.4f, 0f));
+		roof.AddComponent<BoxCollider>();
+		roof.tag = "TopWater";
+		roof.layer = 8;
 		Go("SpeedTrail", car.transform).AddComponent<ParticleSystem>();
 		RCC_CarControllerV3 rcc = car.AddComponent<RCC_CarControllerV3>();
 		rcc.COM = Go("COM", car.transform).transform;
@@ -359,7 +367,7 @@ public static class Scenes
 		{
 			CarInfoSmash info = Go("Car" + i, null, new Vector3(i * 8f, 0f, 0f)).AddComponent<CarInfoSmash>();
 			info.ID = i;
-			info.BodyTexture = Mat("CarBody" + i);
+			info.BodyTexture = carBodies[i];
 			info.Spawn = Go("Spawn", info.transform, new Vector3(i * 8f, 0f, -3.5f)).transform;
 			info.wheels = Enumerable.Range(0, 4).Select(w => Go("Wheel" + w, info.transform).transform).ToArray();
 			info.PriceToUnlock = new[] { 0, 5000, 0, 0, 12000, 20000, 30000, 40000, 50000, 60000 }[i];
@@ -406,11 +414,15 @@ public static class Scenes
 		Fill(garage, ui);
 		garage.CanvasLoading.transform.SetParent(ui);
 		Txt("Title", garage.CanvasLoading.transform, "LOADING...");
-		foreach (var (view, look) in new[] { (garage.CustumView_Tire, garage.CustumView_TireLook), (garage.CustumView_Plate, garage.CustumView_PlateLook),
-			(garage.CustumView_Music, garage.CustumView_MusicLook), (garage.CustumView_Character, garage.CustumView_CharacterLook) })
+		garage.CustumView_Character.position = new Vector3(2f, 1.5f, -4f);
+		garage.CustumView_CharacterLook.position = new Vector3(0f, 0.5f, 0f);
+		// The tire, plate and radio views go with the chosen car: by its front left wheel, behind its plate, at its dashboard.
+		foreach (var (point, at) in new[] { (garage.CustumView_Tire, new Vector3(-2.5f, 0.6f, 2f)), (garage.CustumView_TireLook, new Vector3(-0.8f, 0.3f, 1.3f)),
+			(garage.CustumView_Plate, new Vector3(0f, 1f, -4.5f)), (garage.CustumView_PlateLook, new Vector3(0f, 0.5f, -2.2f)),
+			(garage.CustumView_Music, new Vector3(-0.4f, 1.2f, -0.4f)), (garage.CustumView_MusicLook, new Vector3(0f, 0.9f, 0.6f)) })
 		{
-			view.position = new Vector3(2f, 1.5f, -4f);
-			look.position = new Vector3(0f, 0.5f, 0f);
+			point.SetParent(garage.CustomArmature, false);
+			point.localPosition = at;
 		}
 
 		// Shop items: the first ones free, the others at a price, one under the other.
@@ -537,7 +549,7 @@ public static class Scenes
 		}
 		Fill(smashUI);
 		Fill(smashUI.goCheckpointTime.AddComponent<CheckpointTime>()).textDelta.text = "New Time!";
-		Go("Toast", canvasUI, true).AddComponent<Toast>().gameObject.AddComponent<Text>();
+		Go("Toast", root.transform, true).AddComponent<Toast>().gameObject.AddComponent<Text>();
 		return smashUI;
 	}
 }

@@ -138,7 +138,7 @@ public class CarTests : World
 		Drive();
 		Transform platform = null, car = Car.transform;
 		Collider[] moving = null;
-		Collider water = null, tunnel = null, top = null, body = Car.GetComponent<Collider>();
+		Collider water = null, tunnel = null, top = car.Find("Roof").GetComponent<Collider>(), body = Car.GetComponent<Collider>();
 		DecrocheCam decroche = null;
 		RepousseLimite limit = null;
 		Engine.Build(() =>
@@ -155,7 +155,6 @@ public class CarTests : World
 			water.gameObject.AddComponent<WaterTop>();
 			tunnel = Thing("Tunnel", 0, water.transform);
 			tunnel.gameObject.AddComponent<WaterExcept>();
-			top = Thing("TopWater", 8, car);
 		});
 
 		foreach (Collider m in moving) Car.SendMessage("OnTriggerEnter", m);

@@ -80,6 +80,13 @@ public class CustomizeTests : World
 		Assert.True(garageMusic.isPlaying);
 		Assert.True(Until(() => G.Step == "None", 2f));
 
+		GameObject.Find("Car1").SendMessage("OnTriggerEnter", Config.MyCharacter.GetComponent<Collider>());
+		G.OnClickPaint();
+		G.OnClickTire();
+		Glide(G.CustumView_Tire);
+		Vector3 toCar = G.allCars[1].transform.position - G.transform.position;
+		Assert.True(toCar.magnitude < 4f && Vector3.Angle(G.transform.forward, toCar) < 30f);
+
 		Scenes.Load("FreeFlight");
 		Assert.Equal("Tire3", Config.MyPlayer.GetComponent<RCC_CarControllerV3>().RearRightWheelCollider.wheelModel.GetChild(0).name);
 	}
@@ -129,6 +136,8 @@ public class CustomizeTests : World
 		Color c = Pixel(body, 64, 64);
 		Assert.True(c.r > 0.9f && c.g < 0.1f && c.b < 0.1f);
 		Assert.True(Pixel(body, 128, 128).g > 0.9f);
+		Scenes.Load("FreeFlight");
+		Assert.Same(body, Config.MyPlayer.transform.Find("Body").GetComponent<Renderer>().sharedMaterial.mainTexture);
 	}
 
 	[Fact]

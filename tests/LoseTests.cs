@@ -44,7 +44,7 @@ public class LoseTests : RaceWorld
 		Assert.False(Dialogs.Canvas.activeSelf);
 		Assert.True(Vector3.Distance(Camera.main.GetComponent<CameraMove>().targetPosition, hips.position) < 0.01f);
 		Assert.Null(GameObject.Find("Blood"));
-		hips.gameObject.AddComponent<BloodPart>().SendMessage("OnCollisionEnter", new Collision(Terrain(), hips.position, Vector3.up * 5f));
+		hips.SendMessage("OnCollisionEnter", new Collision(Terrain(), hips.position, Vector3.up * 5f));
 		Assert.Equal("hit", voice.clip.name);
 		Assert.NotNull(GameObject.Find("Blood"));
 
@@ -94,15 +94,8 @@ public class LoseTests : RaceWorld
 		Assert.Equal(Vector3.zero, Config.MyPlayer.transform.position);
 		PressGo();
 		WaterTop water = null;
-		Collider roof = null;
-		Engine.Build(() =>
-		{
-			water = Scenes.Go("Water").AddComponent<WaterTop>();
-			roof = Scenes.Go("Roof", Config.MyPlayer.transform).AddComponent<BoxCollider>();
-			roof.tag = "TopWater";
-			roof.gameObject.layer = 8;
-		});
-		water.SendMessage("OnTriggerEnter", roof);
+		Engine.Build(() => water = Scenes.Go("Water").AddComponent<WaterTop>());
+		water.SendMessage("OnTriggerEnter", Config.MyPlayer.transform.Find("Roof").GetComponent<Collider>());
 		Assert.Equal(6, Config.Step);
 		Assert.False(Config.MyPlayer.GetComponent<Rigidbody>().useGravity);
 		Lost(1);
@@ -136,7 +129,7 @@ public class LoseTests : RaceWorld
 		lost.onClick_WatchVideo();
 		Assert.Equal(13, PlayerPrefs.GetInt("stars"));
 		Assert.Equal("13", lost.textNBRespawn.text);
-		Assert.True(Config.myToast.gameObject.activeSelf);
+		Assert.True(Config.myToast.gameObject.activeInHierarchy);
 
 		Config.MyIAP.OnPaySuccess("unlimited_respawn");
 		lost.onClick_UseRespawn();

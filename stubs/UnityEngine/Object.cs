@@ -228,7 +228,17 @@ namespace UnityEngine
 		[NonSerialized] internal Transform parentTransform;
 		[NonSerialized] internal readonly List<Transform> children = new List<Transform>();
 		Vector3 localPos = Vector3.zero;
-		Quaternion localRot = Quaternion.identity;
+		Quaternion rot = Quaternion.identity;
+		// Every rotation is stored here, brought back to length 1 as the engine keeps it.
+		Quaternion localRot
+		{
+			get => rot;
+			set
+			{
+				float n = Mathf.Sqrt(value.x * value.x + value.y * value.y + value.z * value.z + value.w * value.w);
+				rot = n > 0f ? new Quaternion(value.x / n, value.y / n, value.z / n, value.w / n) : Quaternion.identity;
+			}
+		}
 		Vector3 localScl = Vector3.one;
 
 		public Transform parent { get => parentTransform; set => SetParent(value, true); }
