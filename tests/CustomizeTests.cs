@@ -10,7 +10,7 @@ public class CustomizeTests : World
 	static void Customize()
 	{
 		Scenes.Load("Garage");
-		GameObject.Find("Car0").SendMessage("OnTriggerEnter", Config.MyCharacter.GetComponent<Collider>());
+		Zone(0);
 		G.OnClickPaint();
 	}
 
@@ -80,7 +80,7 @@ public class CustomizeTests : World
 		Assert.True(garageMusic.isPlaying);
 		Assert.True(Until(() => G.Step == "None", 2f));
 
-		GameObject.Find("Car1").SendMessage("OnTriggerEnter", Config.MyCharacter.GetComponent<Collider>());
+		Zone(1);
 		G.OnClickPaint();
 		G.OnClickTire();
 		Glide(G.CustumView_Tire);

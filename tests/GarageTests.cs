@@ -8,9 +8,6 @@ public class GarageTests : World
 	static GarageSmash G => Config.MyGarage;
 
 	// The character's collider comes into (or leaves) car n's trigger zone.
-	static void Zone(int car, bool enter = true) =>
-		GameObject.Find("Car" + car).SendMessage(enter ? "OnTriggerEnter" : "OnTriggerExit", Config.MyCharacter.GetComponent<Collider>());
-
 	static string Panel() => G.CanvasCarReady.activeSelf ? "ready" : G.CanvasCarLockedPrice.activeSelf ? "price"
 		: G.CanvasCarLockedTime.activeSelf ? "time" : G.CanvasCarLockedRun.activeSelf ? "run" : "none";
 

@@ -31,6 +31,10 @@ public abstract class World : IDisposable
 		return condition();
 	}
 
+	/// <summary>The character enters (or leaves) the zone of a garage car.</summary>
+	protected static void Zone(int car, bool enter = true) =>
+		GameObject.Find("Car" + car).SendMessage(enter ? "OnTriggerEnter" : "OnTriggerExit", Config.MyCharacter.GetComponent<Collider>());
+
 	protected static void Press(KeyCode key)
 	{
 		Input.SetKey(key, true);
