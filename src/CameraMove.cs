@@ -281,7 +281,8 @@ public class CameraMove : MonoBehaviour {
 			rotationDamping = RAG_rotationDamping;
 			vectorUP = RAG_VectorUP;
 			cameraChangeSpeed = RAG_cameraChangeSpeed;
-			Config.MyPlayer.InputChangeControl(false);
+			if(Config.MyPlayer)
+				Config.MyPlayer.InputChangeControl(false);
 			Config.MyCharacter.InputChangeControl(false);
 		}else target = null;
 

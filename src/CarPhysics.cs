@@ -214,7 +214,7 @@ public class CarPhysics : MonoBehaviour
         //add gravity
         if (!thisRigidbody.useGravity)
         {
-            thisRigidbody.AddForce(Vector3.down * 1f, ForceMode.Acceleration);
+            thisRigidbody.AddForce(Vector3.down * 1f * Time.deltaTime, ForceMode.VelocityChange);
         }
 
         if (Config.Quality >= 0)
@@ -492,6 +492,7 @@ public class CarPhysics : MonoBehaviour
         thisRigidbody.useGravity = true;
         nbPlatformCol = 0;
         isMovingPlatform = false;
+        thisTransform.parent = null;
         isGrounded = true;
     }
 
@@ -531,7 +532,7 @@ public class CarPhysics : MonoBehaviour
     {
         if (check.gameObject.CompareTag("Moving"))
         {
-            nbPlatformCol--;
+            nbPlatformCol = Mathf.Max(0, nbPlatformCol - 1);
             if (nbPlatformCol == 0)
             {
                 thisTransform.parent = null;

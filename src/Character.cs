@@ -288,9 +288,8 @@ public class Character : MonoBehaviour {
 
 	void SetAnimatorVariables()
 	{
-		// Vertical is damped over speedSpeedLerp seconds, advancing by Time.fixedDeltaTime on each
-		// call.
-		animator.SetFloat(	Animator.StringToHash("Vertical"),	directionMagnitude	,speedSpeedLerp	,Time.fixedDeltaTime	);
+		// Vertical is damped over speedSpeedLerp seconds, advancing by the frame's time on each call.
+		animator.SetFloat(	Animator.StringToHash("Vertical"),	directionMagnitude	,speedSpeedLerp	,Time.deltaTime	);
 		animator.SetBool(	Animator.StringToHash("IsMove"),		isMove);
 	}
 

@@ -26,7 +26,7 @@ public class FlipHelper : MonoBehaviour
 		}
 		else if(Time.time - m_LastTimeUp > MaxFlippedTime)
 		{
-			thisTransform.Translate(Vector3.up*2f);
+			thisTransform.Translate(Vector3.up*2f, Space.World);
 			Vector3 euler = thisTransform.rotation.eulerAngles;
 			thisTransform.rotation = Quaternion.Euler(0,euler.y,0);
 		}

@@ -463,6 +463,11 @@ public class GarageSmash : MonoBehaviour
 				tmpCountSec = tmpCountSec - 1;
 				TimeLeft -= 1;
 			}
+			if(TimeLeft <= 0)
+			{
+				CalculUnlockTime = false;
+				UpdateInfoCar();
+			}
 			TimeSpan time = TimeSpan.FromSeconds(TimeLeft);
 			txtTimeUnlock.text = string.Format("{0}h {1:D2}m {2:D2}s", (int)time.TotalHours, time.Minutes, time.Seconds);
 		}
@@ -487,6 +492,7 @@ public class GarageSmash : MonoBehaviour
 
 	public void OnClickPlayAbort()
 	{
+		if (loadingLevel == null) return; // GO was already pressed: the race scene is activating
 		if (admobController != null) admobController.hideAd();
 		loadingLevel.allowSceneActivation = true;
 		loadingLevel = null;
@@ -573,6 +579,7 @@ public class GarageSmash : MonoBehaviour
 
 		Step = step;
 		CanvasInterract.SetActive(false);
+		CalculUnlockTime = false;
 		CanvasCustomize.SetActive(false);
 		CanvasLoading.SetActive(false);
 		CanvasCharacter.SetActive(false);

@@ -35,7 +35,7 @@ public class GuiPad : MonoBehaviour {
 		public void UpdateMe(Touch touch)
 		{
 				if (isActive == false) return;
-				if (touch.phase == TouchPhase.Began && touchZone.Contains(touch.position) && !EventSystem.current.IsPointerOverGameObject()){
+				if (touch.phase == TouchPhase.Began && touchZone.Contains(touch.position) && !EventSystem.current.IsPointerOverGameObject(touch.fingerId)){
 						status=1;
 						lastFingerId = touch.fingerId;
 				}else if(lastFingerId==touch.fingerId){

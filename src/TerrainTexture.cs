@@ -1,6 +1,6 @@
 /*
  * Finds the terrain layer painted at a world position. The constructor copies the active terrain's
- * full alphamap once. GetTextureID scales X and Z into alphamap cells and returns the first layer
+ * full alphamap once. GetTextureID scales X and Z into alphamap cells (held inside the map) and returns the first layer
  * weighted over 0.5, or 0 when none is.
  */
 using UnityEngine;
@@ -44,7 +44,7 @@ public class TerrainTexture
 		int result = 0;
 		for (int i = 0; i < mNumTextures; i++)
 		{
-			if (mSplatmapData[(int)TerrainCord.z, (int)TerrainCord.x, i] > 0.5f)
+			if (mSplatmapData[Mathf.Clamp((int)TerrainCord.z, 0, alphamapHeight - 1), Mathf.Clamp((int)TerrainCord.x, 0, alphamapWidth - 1), i] > 0.5f)
 			{
 				result = i;
 				break;

@@ -101,10 +101,12 @@ public class CarTests : World
 		Assert.True(ui.GetOutCar.activeSelf);
 
 		Car.transform.rotation = Quaternion.Euler(0f, 90f, 180f);
+		float y = Car.transform.position.y;
 		Engine.Run(4.8f);
 		Assert.True(Car.transform.up.y < 0f);
 		Engine.Run(0.5f);
 		Assert.True(Car.transform.up.y > 0.99f);
+		Assert.Equal(y + 2f, Car.transform.position.y, 1);
 		Assert.True(Car.transform.forward.x > 0.99f);
 	}
 
@@ -157,6 +159,10 @@ public class CarTests : World
 			tunnel.gameObject.AddComponent<WaterExcept>();
 		});
 
+		foreach (Collider m in moving) Car.SendMessage("OnTriggerEnter", m);
+		Car.ResetAndRepare();
+		Assert.Null(car.parent);
+		foreach (Collider m in moving) Car.SendMessage("OnTriggerExit", m);
 		foreach (Collider m in moving) Car.SendMessage("OnTriggerEnter", m);
 		Vector3 from = car.position;
 		platform.position += new Vector3(0f, 0f, 5f);

@@ -216,7 +216,7 @@ public class ControlTests : World
 		Assert.Equal(0f, Car.steerInput);
 		Assert.Equal(1f, Car.gasInput);
 
-		EventSystem.current.pointerOverGameObject = true;
+		EventSystem.current.fingersOverGameObject.Add(3);
 		Rect view = Config.MyGUI.padCenterPad.touchZone;
 		Touch(3, view.center, TouchPhase.Began);
 		Touch(3, view.center + new Vector2(50f, 0f), TouchPhase.Moved);

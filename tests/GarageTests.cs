@@ -68,6 +68,13 @@ public class GarageTests : World
 		Engine.Run(1f);
 		Assert.Equal(left - 1, SecondsLeft());
 		Zone(2, false);
+		PlayerPrefs.SetString("secfirstlaunch", (now - 3 * 86400 + 1.5).ToString());
+		Scenes.Load("Garage");
+		Zone(2);
+		System.Threading.Thread.Sleep(2000);
+		Engine.Run(2.5f);
+		Assert.Equal("ready", Panel());
+		Zone(2, false);
 
 		Zone(3);
 		Assert.Equal("run", Panel());
@@ -149,7 +156,7 @@ public class GarageTests : World
 		Assert.Equal("Garage", SceneManager.GetActiveScene().name);
 
 		G.OnClickPlay();
-		Engine.Frame();
+		Press(KeyCode.Escape); // too late to abort
 		Engine.Frame();
 		Assert.Equal("FreeFlight", SceneManager.GetActiveScene().name);
 		Assert.Equal("SmashCar1", Config.MyPlayer.transform.Find("Body").GetComponent<Renderer>().sharedMaterial.name);

@@ -97,6 +97,7 @@ namespace UnityEngine
 	}
 
 	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+	public enum Space { World, Self }
 
 	public class Rigidbody : Component
 	{

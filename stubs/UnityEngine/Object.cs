@@ -305,7 +305,7 @@ namespace UnityEngine
 
 		public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
-		public void Translate(Vector3 translation) => position += rotation * translation;
+		public void Translate(Vector3 translation, Space relativeTo = Space.Self) => position += relativeTo == Space.World ? translation : rotation * translation;
 		public void Rotate(Vector3 eulers) => localRot = localRot * Quaternion.Euler(eulers);
 		public void Rotate(Vector3 axis, float angle) => localRot = localRot * Quaternion.AngleAxis(angle, axis);
 		public void LookAt(Transform target) => LookAt(target.position);

@@ -3,7 +3,7 @@
  * game's logic): plain state that the code sets and reads back. Nothing is drawn; the host plays
  * the player's clicks by calling the handlers (a Button's onClick, a component's OnClick...).
  * EventSystem.current is always there; the host sets currentSelectedGameObject and, stand-in only,
- * pointerOverGameObject.
+ * pointerOverGameObject (the mouse) and fingersOverGameObject (touches).
  */
 using System;
 using System.Collections.Generic;
@@ -52,10 +52,14 @@ namespace UnityEngine.EventSystems
 
 		public GameObject currentSelectedGameObject { get; set; }
 
-		/// <summary>Stand-in only: whether the pointer is over a UI element.</summary>
+		/// <summary>Stand-in only: whether the mouse pointer is over a UI element.</summary>
 		public bool pointerOverGameObject { get; set; }
 
+		/// <summary>Stand-in only: the touches (finger ids) that are over a UI element.</summary>
+		public HashSet<int> fingersOverGameObject { get; } = new HashSet<int>();
+
 		public bool IsPointerOverGameObject() => pointerOverGameObject;
+		public bool IsPointerOverGameObject(int pointerId) => pointerId < 0 ? pointerOverGameObject : fingersOverGameObject.Contains(pointerId);
 	}
 }
 
