@@ -17,7 +17,6 @@ public class ManageMission : MonoBehaviour
 	public void SpawnCarCP(Transform spawn)
 	{
 		Transform car = Config.MyPlayer.transform;
-		car.parent = null;
 		car.position = spawn.position;
 		car.rotation = spawn.rotation;
 		Rigidbody body = car.GetComponent<Rigidbody>();
