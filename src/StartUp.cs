@@ -23,8 +23,8 @@ public class StartUp : MonoBehaviour
 			Screen.sleepTimeout = -1;
 			QualitySettings.SetQualityLevel(1, true);
 			Application.targetFrameRate = 45;
-			int num = Mathf.Max(Screen.width, Screen.height);
-			int num2 = Mathf.Min(Screen.width, Screen.height);
+			int longSide = Mathf.Max(Screen.width, Screen.height);
+			int shortSide = Mathf.Min(Screen.width, Screen.height);
 			if (Application.platform == RuntimePlatform.WindowsEditor)
 			{
 				Config.screenDPI = 149f;
@@ -36,55 +36,42 @@ public class StartUp : MonoBehaviour
 			// Long side divided by DPI gives inches: 1920 px at 320 dpi is 6 in, which is
 			// Tablette; at 420 dpi it is about 4.6 in, which is MiniTablette. A zero DPI leaves
 			// every size flag false.
-			if (num >= 1280 && Config.screenDPI != 0f)
+			if (longSide >= 1280 && Config.screenDPI != 0f)
 			{
-				float num3 = (float)num / Config.screenDPI;
-				if (num3 > 5.5f)
+				float inches = longSide / Config.screenDPI;
+				if (inches > 5.5f)
 				{
 					Config.Tablette = true;
 				}
-				else if (num3 >= 4f)
+				else if (inches >= 4f)
 				{
 					Config.MiniTablette = true;
 				}
 			}
-			else if (num < 700)
+			else if (longSide < 700)
 			{
 				Config.Mini = true;
 			}
 			if (Config.DEBUG)
 			{
-				Utils.Log(string.Concat(new object[]
-				{
-					"Mini : ",
-					Config.Mini,
-					" - Tablette : ",
-					Config.Tablette,
-					" - MiniTablette : ",
-					Config.MiniTablette,
-					" - DPI : ",
-					Screen.dpi,
-					"(",
-					Screen.width,
-					")"
-				}));
+				Utils.Log("Mini : " + Config.Mini + " - Tablette : " + Config.Tablette + " - MiniTablette : " + Config.MiniTablette + " - DPI : " + Screen.dpi + "(" + Screen.width + ")");
 			}
-			float num4 = (float)num / (float)num2;
+			float aspect = (float)longSide / shortSide;
 			// Uses FictifWidth before the next step may stretch it.
-			Config.WidthRealRatio = (float)num / Config.FictifWidth;
+			Config.WidthRealRatio = longSide / Config.FictifWidth;
 			// Wider than 1.82:1 keeps the fictive height and widens the width; otherwise the width
 			// is kept and the height is derived.
-			if (num4 > 1.82f)
+			if (aspect > 1.82f)
 			{
-				Config.FictifWidth = Config.FictifHeight * (float)num / (float)num2;
+				Config.FictifWidth = Config.FictifHeight * longSide / shortSide;
 			}
 			else
 			{
-				Config.FictifHeight = Config.FictifWidth * (float)num2 / (float)num;
+				Config.FictifHeight = Config.FictifWidth * shortSide / longSide;
 			}
-			Config.WidthRatio = (float)num / Config.FictifWidth;
-			Config.HeightRatio = (float)num2 / Config.FictifHeight;
-			Config.HeightRealRatio = (float)num2 / 480f;
+			Config.WidthRatio = longSide / Config.FictifWidth;
+			Config.HeightRatio = shortSide / Config.FictifHeight;
+			Config.HeightRealRatio = shortSide / 480f;
 			Config.COINS = PlayerPrefs.GetInt("coins", 0);
 			Config.STARS = PlayerPrefs.GetInt("stars", 3);
 			if (PlayerPrefs.GetInt("unlimitedrespawn", 0) == 1)
@@ -136,24 +123,24 @@ public class StartUp : MonoBehaviour
 			{
 				Config.muteMusic = true;
 			}
-			this.LoadPub();
+			LoadPub();
 			CosSinFast.InitTab();
-			GameObject clicButton = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("ClicButton"));
+			GameObject clicButton = (GameObject)Instantiate(Resources.Load("ClicButton"));
 			clicButton.name = "ClicButton";
-			UnityEngine.Object.DontDestroyOnLoad(clicButton);
-			GameObject thirdParty = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("ThirdParty"));
+			DontDestroyOnLoad(clicButton);
+			GameObject thirdParty = (GameObject)Instantiate(Resources.Load("ThirdParty"));
 			thirdParty.name = "ThirdParty";
-			UnityEngine.Object.DontDestroyOnLoad(thirdParty);
+			DontDestroyOnLoad(thirdParty);
 			Config.isInitailzed = true;
 		}
-		Config.SCENE = this.Scene;
-		if (this.Scene == Config.SceneEnum.ORIGINAL && this.initCAR)
+		Config.SCENE = Scene;
+		if (Scene == Config.SceneEnum.ORIGINAL && initCAR)
 		{
 			Vector3 position = new Vector3(-319f, 41f, -985f);
-			int num5 = PlayerPrefs.GetInt("car-id", 0);
+			int carId = PlayerPrefs.GetInt("car-id", 0);
 			// A stored id of 12 loads SmashCar9; a negative id loads SmashCar0.
-			num5 = Mathf.Clamp(num5, 0, 9);
-			((GameObject)UnityEngine.Object.Instantiate(Resources.Load("car/SmashCar" + num5), position, Quaternion.identity)).name = "Player";
+			carId = Mathf.Clamp(carId, 0, 9);
+			((GameObject)Instantiate(Resources.Load("car/SmashCar" + carId), position, Quaternion.identity)).name = "Player";
 		}
 		// A missing key reads as 0, which enables the check.
 		if (PlayerPrefs.GetInt("checklowfps", 0) <= 1)
