@@ -79,8 +79,8 @@ public class CarInfoSmash : MonoBehaviour
 		}
 		else
 		{
-			int texture = Mathf.Clamp(PlayerPrefs.GetInt("car" + ID + "-texture", 0), 0, 4);
-			BodyTexture.mainTexture = Config.MyGarage.allBodyTextures[ID * 5 + texture];
+			int textureIndex = Mathf.Clamp(PlayerPrefs.GetInt("car" + ID + "-texture", 0), 0, 4);
+			BodyTexture.mainTexture = Config.MyGarage.allBodyTextures[ID * 5 + textureIndex];
 		}
 		BodyTexture.SetTexture("_Cube", Config.MyGarage.textureEffects[PlayerPrefs.GetInt("car" + ID + "-render", 0)]);
 	}

@@ -21,8 +21,8 @@ public class Fps : MonoBehaviour {
                 if (countLowFps > 10)
                 {
                     Config.checkLowFps = false;
-                    int tmp = PlayerPrefs.GetInt("checklowfps", 0);
-                    PlayerPrefs.SetInt("checklowfps", tmp + 1);
+                    int lowFpsCount = PlayerPrefs.GetInt("checklowfps", 0);
+                    PlayerPrefs.SetInt("checklowfps", lowFpsCount + 1);
                     PlayerPrefs.Save();
                     ShowCheckFpsDialog();
                 }

@@ -40,21 +40,21 @@ public class InputTactil : MonoBehaviour
         if (numTouchCount > 0) {
             for (int i = 0; i < numTouchCount; i++) {
 
-                Touch touch1 = Input.GetTouch (i);
+                Touch touch = Input.GetTouch (i);
 
                 // gestion des pad
                 if (Config.PlayerControl == Config.PlayerControlEnum.Car) {
-                    padLeftPad.UpdateMe (touch1);
+                    padLeftPad.UpdateMe (touch);
                     if (Config.PadMode == 1) {
-                        padRightPad.UpdateMe (touch1);
+                        padRightPad.UpdateMe (touch);
                     } else if (Config.PadMode == 2) {
-                        padSteerPad.UpdateMe (touch1);
+                        padSteerPad.UpdateMe (touch);
                     }
                 } else {
-                    padCharPad.UpdateMe (touch1);
+                    padCharPad.UpdateMe (touch);
                 }
 
-                padCenterPad.UpdateMe (touch1);
+                padCenterPad.UpdateMe (touch);
             }
         }
 
@@ -110,7 +110,7 @@ public class InputTactil : MonoBehaviour
         }
 
         // handling the center pad
-        if ((padCenterPad.status == 1) && (!(bool)EventSystem.current.currentSelectedGameObject)) {
+        if ((padCenterPad.status == 1) && (!EventSystem.current.currentSelectedGameObject)) {
             demiTourOldX = padCenterPad.position.x;
             demiTourOldY = padCenterPad.position.y;
             previousX = demiTourOldX;

@@ -42,7 +42,7 @@ public class ItemMission : MonoBehaviour
 		// otherwise.
 		if (Config.Step == 11)
 		{
-			UnityEngine.Object.Instantiate(Resources.Load("Fade"));
+			Instantiate(Resources.Load("Fade"));
 		}
 	}
 

@@ -66,9 +66,9 @@ public class RotateHeliMenu : MonoBehaviour
 		transform1.localRotation = Quaternion.Euler(OriginalRotate1.x, rotateDegree1, OriginalRotate1.z);
 		// transform2 keeps its starting X and Y, but its Z is replaced by the negated angle, which
 		// starts at zero.
-		transform2.localRotation = Quaternion.Euler(OriginalRotate2.x, OriginalRotate2.y, 0f - rotateDegree2);
+		transform2.localRotation = Quaternion.Euler(OriginalRotate2.x, OriginalRotate2.y, -rotateDegree2);
 		// transform3 is optional, and an unassigned one is skipped.
-		if ((bool)transform3)
+		if (transform3)
 		{
 			transform3.localRotation = Quaternion.Euler(OriginalRotate3.x, rotateDegree3, OriginalRotate3.z);
 		}
