@@ -4,7 +4,7 @@ public class DebugMission : MonoBehaviour {
 
     void Start () {
         nbmission = 1;
-        this.enabled = Config.DEBUG;
+        enabled = Config.DEBUG;
     }
 
     void OnGUI()

@@ -12,6 +12,6 @@ public class FindBonus : MonoBehaviour
 
 	private void Start()
 	{
-		UnityEngine.Object.Destroy(base.gameObject, 8f);
+		Destroy(gameObject, 8f);
 	}
 }

@@ -8,17 +8,17 @@ public class FollowPlayer : MonoBehaviour
 {
 	private void OnEnable()
 	{
-		ParticleSystemExtension.EnableEmission(base.GetComponent<ParticleSystem>(), true);
-		base.GetComponent<AudioSource>().Play();
+		GetComponent<ParticleSystem>().EnableEmission(true);
+		GetComponent<AudioSource>().Play();
 	}
 
 	private void OnDisable()
 	{
-		ParticleSystemExtension.EnableEmission(base.GetComponent<ParticleSystem>(), false);
+		GetComponent<ParticleSystem>().EnableEmission(false);
 	}
 
 	private void Update()
 	{
-		base.transform.position = Config.MyPlayer.transform.position + Config.MyPlayer.transform.forward * 1f;
+		transform.position = Config.MyPlayer.transform.position + Config.MyPlayer.transform.forward * 1f;
 	}
 }

@@ -7,6 +7,6 @@ public class HideAwake : MonoBehaviour
 {
 	private void Awake()
 	{
-		base.GetComponent<Renderer>().enabled = false;
+		GetComponent<Renderer>().enabled = false;
 	}
 }

@@ -7,6 +7,6 @@ public class NoFuel : MonoBehaviour
 {
 	private void Start()
 	{
-		UnityEngine.Object.Destroy(base.gameObject, 1.8f);
+		Destroy(gameObject, 1.8f);
 	}
 }

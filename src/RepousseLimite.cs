@@ -25,7 +25,7 @@ public class RepousseLimite : MonoBehaviour
 	{
 		if (activeRepousse)
 		{
-			myPlayer.GetComponent<Rigidbody>().AddForce((float)X * force, 0f, (float)Z * force, ForceMode.Acceleration);
+			myPlayer.GetComponent<Rigidbody>().AddForce(X * force, 0f, Z * force, ForceMode.Acceleration);
 			// Clearing the flag means a later step pushes only if OnTriggerStay sets it again.
 			activeRepousse = false;
 		}

@@ -16,7 +16,7 @@ public class RotateY : MonoBehaviour
 	{
 		rotationSpeedInit = 500f;
 		rotation = new Vector3(0f, rotationSpeedInit, 0f);
-		thisTransform = base.transform;
+		thisTransform = transform;
 	}
 
 	private void Update()

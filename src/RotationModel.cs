@@ -16,7 +16,7 @@ public class RotationModel : MonoBehaviour
 
 	private void Awake()
 	{
-		thisTransform = base.transform;
+		thisTransform = transform;
 	}
 
 	private void FixedUpdate()

@@ -14,7 +14,7 @@ public class RotationWheel : MonoBehaviour
 
 	private void Awake()
 	{
-		thisTransform = base.transform;
+		thisTransform = transform;
 	}
 
 	private void Update()

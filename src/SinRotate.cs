@@ -18,8 +18,8 @@ public class SinRotate : MonoBehaviour
 
 	private void Start()
 	{
-		thisTransform = base.transform;
-		Init = base.transform.eulerAngles.y;
+		thisTransform = transform;
+		Init = transform.eulerAngles.y;
 	}
 
 	private void Update()

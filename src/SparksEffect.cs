@@ -11,11 +11,11 @@ public class SparksEffect : MonoBehaviour
 
 	public void ActiveSparks()
 	{
-		base.GetComponent<AudioSource>().Play();
+		GetComponent<AudioSource>().Play();
 	}
 
 	public void DesactiveSparks()
 	{
-		base.GetComponent<AudioSource>().Stop();
+		GetComponent<AudioSource>().Stop();
 	}
 }

@@ -39,8 +39,8 @@ public class TerrainTexture
 	public int GetTextureID(Vector3 playerPos)
 	{
 		// Example: terrain size 100, map width 512 and offset 50 give cell 256.
-		TerrainCord.x = (playerPos.x - terPosition.x) / mTerrainData.size.x * (float)alphamapWidth;
-		TerrainCord.z = (playerPos.z - terPosition.z) / mTerrainData.size.z * (float)alphamapHeight;
+		TerrainCord.x = (playerPos.x - terPosition.x) / mTerrainData.size.x * alphamapWidth;
+		TerrainCord.z = (playerPos.z - terPosition.z) / mTerrainData.size.z * alphamapHeight;
 		int result = 0;
 		for (int i = 0; i < mNumTextures; i++)
 		{

@@ -20,8 +20,8 @@ public class TextureAnimator : MonoBehaviour
 	{
 		// The shared offset is reset before the per-object copy is made, so the copy starts at
 		// zero.
-		base.GetComponent<Renderer>().sharedMaterial.mainTextureOffset = Vector2.zero;
-		_material = base.GetComponent<Renderer>().material;
+		GetComponent<Renderer>().sharedMaterial.mainTextureOffset = Vector2.zero;
+		_material = GetComponent<Renderer>().material;
 	}
 
 	private void Update()

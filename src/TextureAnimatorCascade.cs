@@ -18,8 +18,8 @@ public class TextureAnimatorCascade : MonoBehaviour
 
 	private void Start()
 	{
-		base.GetComponent<Renderer>().sharedMaterial.mainTextureOffset = Vector2.zero;
-		_material = base.GetComponent<Renderer>().material;
+		GetComponent<Renderer>().sharedMaterial.mainTextureOffset = Vector2.zero;
+		_material = GetComponent<Renderer>().material;
 	}
 
 	private void Update()

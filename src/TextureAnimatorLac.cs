@@ -23,7 +23,7 @@ public class TextureAnimatorLac : MonoBehaviour
 
 	private void Start()
 	{
-		_material = base.GetComponent<Renderer>().sharedMaterial;
+		_material = GetComponent<Renderer>().sharedMaterial;
 		_material.mainTextureOffset = Vector2.zero;
 	}
 

@@ -19,7 +19,7 @@ public class WaterTop : MonoBehaviour
 		{
 			return;
 		}
-		if ((bool)myTunnel && myTunnel.exceptWater)
+		if (myTunnel && myTunnel.exceptWater)
 		{
 			return;
 		}

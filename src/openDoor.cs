@@ -26,6 +26,6 @@ public class OpenDoor : MonoBehaviour {
         animLever.SetTrigger("Active");
         audioLever.Play();
         audioDoor.Play();
-		this.gameObject.SetActive (false);
+		gameObject.SetActive (false);
 	}
 }

@@ -11,23 +11,23 @@ namespace UnityStandardAssets.Water
 	{
 		private void Update()
 		{
-			Renderer component = GetComponent<Renderer>();
-			if (!component)
+			Renderer rend = GetComponent<Renderer>();
+			if (!rend)
 			{
 				return;
 			}
-			Material sharedMaterial = component.sharedMaterial;
+			Material sharedMaterial = rend.sharedMaterial;
 			if (!sharedMaterial)
 			{
 				return;
 			}
-			Vector4 vector = sharedMaterial.GetVector("WaveSpeed");
-			float @float = sharedMaterial.GetFloat("_WaveScale");
-			float num = Time.time / 20f;
-			Vector4 vector2 = vector * (num * @float);
+			Vector4 waveSpeed = sharedMaterial.GetVector("WaveSpeed");
+			float waveScale = sharedMaterial.GetFloat("_WaveScale");
+			float t = Time.time / 20f;
+			Vector4 offset = waveSpeed * (t * waveScale);
 			// Example: speed 2, scale 1 and time 50 give 5, which Repeat wraps to 0.
-			Vector4 value = new Vector4(Mathf.Repeat(vector2.x, 1f), Mathf.Repeat(vector2.y, 1f), Mathf.Repeat(vector2.z, 1f), Mathf.Repeat(vector2.w, 1f));
-			sharedMaterial.SetVector("_WaveOffset", value);
+			Vector4 wrappedOffset = new Vector4(Mathf.Repeat(offset.x, 1f), Mathf.Repeat(offset.y, 1f), Mathf.Repeat(offset.z, 1f), Mathf.Repeat(offset.w, 1f));
+			sharedMaterial.SetVector("_WaveOffset", wrappedOffset);
 		}
 	}
 }
