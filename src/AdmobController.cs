@@ -119,13 +119,13 @@ public class AdmobController : MonoBehaviour
                 float w = bannerView.GetWidthInPixels ();
                 float h = bannerView.GetHeightInPixels ();
 
-                if (((w) / ((float)Screen.width)) > 0.626f) {
+                if ((w / Screen.width) > 0.626f) {
                     isMini = true;
                 } else {
                     isMini = false;
                 }
 
-                float wMid = ((float)w) / ((float)AdSize.MediumRectangle.Width);
+                float wMid = w / AdSize.MediumRectangle.Width;
 
                 float x = 0.625f * Screen.width / 2 - w / 2;
                 float y = Screen.height / 2f - h / 2;

@@ -283,15 +283,15 @@ public class CarPhysics : MonoBehaviour
         {
             isGrounded = false;
             //help to flip the car
-            Vector3 di = RCCController.COM.position;
+            Vector3 forcePosition = RCCController.COM.position;
             if (countAllegeCar > 0)
             {
                 countAllegeCar--;
-                di += thisTransform.forward;
+                forcePosition += thisTransform.forward;
             }
             if (!DontAllege)
             {
-                thisRigidbody.AddForceAtPosition(Vector3.up * 4f, di, ForceMode.Acceleration);
+                thisRigidbody.AddForceAtPosition(Vector3.up * 4f, forcePosition, ForceMode.Acceleration);
             }
             else if (Config.DEBUG)
             {
@@ -410,9 +410,7 @@ public class CarPhysics : MonoBehaviour
 
         Vector3 fwd = thisTransform.forward;
         float dir = Vector3.Cross(fwd, posCol).y;
-        float sign = Mathf.Sign(dir);
-
-        float oncoteFromLeft = sign;
+        float oncoteFromLeft = Mathf.Sign(dir);
         DestructableCarPart[] destructTab;
         if (oncoteFromLeft > 0)
         {

@@ -66,10 +66,10 @@ public class GuiSteerWheel : MonoBehaviour
         position = 0.0f;
     }
 
-    public void setActive (bool b)
+    public void setActive (bool active)
     {
-        isActive = b;
-        if (!b) {
+        isActive = active;
+        if (!active) {
             ResetPad ();
         }
     }

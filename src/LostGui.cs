@@ -68,17 +68,17 @@ public class LostGui : MonoBehaviour {
 	}
 	void Start () {
 		btLeaderboardShow.gameObject.SetActive (false);
-            Transform buytf =  goTitleLost.transform.root;
+            Transform root =  goTitleLost.transform.root;
             goTitleLost.transform.Find("TitleText").GetComponent<Text>().text = "你输了";
             goTitleWin.transform.Find("TitleText").GetComponent<Text>().text = "你赢了";
-            buytf.Find("CanvasMenu/WinLost/IASAdvert").gameObject.SetActive(false);
-            buytf.Find("CanvasMenu/WinLost/LeaderboardTitle").gameObject.SetActive(false);
-            buytf.Find("CanvasMenu/WinLost/Cp/Text").GetComponent<Text>().text = "关卡";
-            buytf.Find("CanvasMenu/WinLost/Time/Text").GetComponent<Text>().text = "时间";
-            buytf.Find("CanvasMenu/WinLost/ContentWin/btMenu/Text").GetComponent<Text>().text = "车库";
-            buytf.Find("CanvasMenu/WinLost/ContentWin/btRetry/Text").GetComponent<Text>().text = "重试";
-            Text tt = buytf.Find("CanvasMenu/WinLost/ContentWin/btRetry/Text/Cp (1)").GetComponent<Text>();
-            tt.text = tt.text.Replace("CP", "关卡");
+            root.Find("CanvasMenu/WinLost/IASAdvert").gameObject.SetActive(false);
+            root.Find("CanvasMenu/WinLost/LeaderboardTitle").gameObject.SetActive(false);
+            root.Find("CanvasMenu/WinLost/Cp/Text").GetComponent<Text>().text = "关卡";
+            root.Find("CanvasMenu/WinLost/Time/Text").GetComponent<Text>().text = "时间";
+            root.Find("CanvasMenu/WinLost/ContentWin/btMenu/Text").GetComponent<Text>().text = "车库";
+            root.Find("CanvasMenu/WinLost/ContentWin/btRetry/Text").GetComponent<Text>().text = "重试";
+            Text retryCpText = root.Find("CanvasMenu/WinLost/ContentWin/btRetry/Text/Cp (1)").GetComponent<Text>();
+            retryCpText.text = retryCpText.text.Replace("CP", "关卡");
 
             SetText(goBuy.transform);
             SetText(goImageAdd.transform);
@@ -91,7 +91,7 @@ public class LostGui : MonoBehaviour {
             SetText(animRespawnCoins.transform);
 	}
 	public void showLost(bool yes, int type){
-		this.Type = type;
+		Type = type;
 		if(!yes){
 			GetComponentInParent<ManageDialog>().showLost(false);
 			return;
