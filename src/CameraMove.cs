@@ -172,7 +172,7 @@ public class CameraMove : MonoBehaviour {
 			{
 				thisTransform.position = normalCam;
 			}else{
-				if (Physics.SphereCast (targetPosition, 0.35f, direction, out hit, goalDistance, (int)layerMask)) {
+				if (Physics.SphereCast (targetPosition, 0.35f, direction, out hit, goalDistance, layerMask)) {
 					distance = hit.distance;
 					normalCam = targetPosition + direction*distance;
 				} 

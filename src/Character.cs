@@ -160,7 +160,7 @@ public class Character : MonoBehaviour {
 			GetComponent<Collider>().enabled = true;
 			ik.enabled = true;
 			interaction.enabled = true;
-			base.enabled = true;
+			enabled = true;
 		}else
 		{
 			// Update stops once this component is disabled, so zeroed input and speed are pushed
@@ -169,7 +169,7 @@ public class Character : MonoBehaviour {
 			inputAxeX = inputAxeY = 0;
 			ik.enabled = false;
 			interaction.enabled = false;
-			base.enabled = false;
+			enabled = false;
 			StopCharacter();
 			SetAnimatorVariables();
 		}

@@ -156,7 +156,7 @@ public class SmashUI : MonoBehaviour {
 	}
 
 	public void ShowCheckpointTime(float currentTime, float deltaTime) {
-		GameObject go = Instantiate (goCheckpointTime, transform) as GameObject;
+		GameObject go = Instantiate (goCheckpointTime, transform);
 		CheckpointTime cp = go.GetComponent<CheckpointTime> ();
 
 		cp.SetCurrentTime (currentTime);
