@@ -26,7 +26,7 @@ public class CarPhysics : MonoBehaviour
     public GameObject goCharacterInterractiveCar;
 
     [Header("RUNTIME")]
-    public float Speed; //in km/h
+    public float Speed; //in m/s
 
     public float Speed01;
     public float goalMaxSpeed;
@@ -220,12 +220,12 @@ public class CarPhysics : MonoBehaviour
         if (Config.Quality >= 0)
         {
             //Manage speed particule
-            if (!isSpeedTrailActive && Speed * 3.6f > RCCController.maximumBrideSpeedDefaultInit * COEF_BOOST_SPEED * 0.85f)
+            if (!isSpeedTrailActive && Speed * Config.SpeedAdjust > RCCController.maximumBrideSpeedDefaultInit * COEF_BOOST_SPEED * 0.85f)
             {
                 isSpeedTrailActive = true;
                 SpeedTrail.EnableEmission(true);
             }
-            else if (isSpeedTrailActive && Speed * 3.6f <= RCCController.maximumBrideSpeedDefaultInit * COEF_BOOST_SPEED * 0.85f)
+            else if (isSpeedTrailActive && Speed * Config.SpeedAdjust <= RCCController.maximumBrideSpeedDefaultInit * COEF_BOOST_SPEED * 0.85f)
             {
                 isSpeedTrailActive = false;
                 SpeedTrail.EnableEmission(false);
@@ -247,11 +247,11 @@ public class CarPhysics : MonoBehaviour
         //Manage the dialog box for get in and get out the car in free mod
         if (Config.PlayerControl == Config.PlayerControlEnum.Car)
         {
-            if (Mathf.Abs(Speed) * 3.6f < 27 && isGrounded)
+            if (Mathf.Abs(Speed) * Config.SpeedAdjust < 27 && isGrounded)
             {
                 Config.MyManageDialog.GetInOutCarUI(2);
             }
-            else if (Mathf.Abs(Speed) * 3.6f > 33)
+            else if (Mathf.Abs(Speed) * Config.SpeedAdjust > 33)
             {
                 Config.MyManageDialog.GetInOutCarUI(0);
             }
@@ -396,7 +396,7 @@ public class CarPhysics : MonoBehaviour
         }
 
         //not suffisant speed to lose part and no part lost for a certain time
-        if (WaitUntilNextDestruct > 0 || Speed * 3.6f < RCCController.maximumBrideSpeedDefaultInit * 0.75f)
+        if (WaitUntilNextDestruct > 0 || Speed * Config.SpeedAdjust < RCCController.maximumBrideSpeedDefaultInit * 0.75f)
         {
             return;
         }
