@@ -159,7 +159,7 @@ public class GPSController : MonoBehaviour {
 			return;
 		}
 		GPS_Msg = "Submitting Achivement...";
-		Social.ReportProgress (achivement, (double)progress, (bool success) => {
+		Social.ReportProgress (achivement, progress, (bool success) => {
 			if (success) {
 				GPS_Msg = "Achivement Submitted !";
 				if (Config.DEBUG) {
